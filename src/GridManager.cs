@@ -70,6 +70,7 @@ public class GridManager : MonoBehaviour {
 
 		// Camera starts on initial grid
 		FindObjectOfType<CameraController> ().FocusOnGrid (startingGrid, true);
+		CreateCheckpoint ();
 	}
 
 	public void CreateCheckpoint () {
