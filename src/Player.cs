@@ -46,9 +46,9 @@ public class Player : MonoBehaviour, IGridObject {
 
         // Move player in new grid
         currentGrid.RemoveObject(this);
+        gridManager.AddLevel(grid);
         grid.AddObject(this, (int)entryPos.x, (int)entryPos.y);
         FindObjectOfType<CameraController>().FocusOnGrid(grid, true);
-        gridManager.AddLevel(grid);
 
         // (re)Create checkpoint
         if (b.checkpoint) {
@@ -107,9 +107,9 @@ public class Player : MonoBehaviour, IGridObject {
        
         // Move player in upper grid
         currentGrid.RemoveObject(this);
+        gridManager.RemoveLevel();
         prevGrid.AddObject(this, (int)blockPos.x, (int)blockPos.y);
         FindObjectOfType<CameraController>().FocusOnGrid(prevGrid, false);
-        gridManager.RemoveLevel();
     }
 
     public void SwitchGrid(Grid grid, Direction dir) {
@@ -121,12 +121,12 @@ public class Player : MonoBehaviour, IGridObject {
 
         // Move player in adjacent grid
         currentGrid.RemoveObject(this);
-        grid.AddObject(this, (int)entryPos.x, (int)entryPos.y);
-        FindObjectOfType<CameraController>().FocusOnGrid(grid, true);
         // Crossing sideways keeps the same depth, so the top level is replaced rather than another
         // one stacked on it.
         gridManager.RemoveLevel();
         gridManager.AddLevel(grid);
+        grid.AddObject(this, (int)entryPos.x, (int)entryPos.y);
+        FindObjectOfType<CameraController>().FocusOnGrid(grid, true);
 
         // (re)Create checkpoint
         if (b.checkpoint) {
