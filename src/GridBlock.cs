@@ -17,7 +17,7 @@ public class GridBlock : MonoBehaviour, IGridObject {
 	public string gridObjects;
 	public bool checkpoint;
 
-	private bool objectsLoaded = false;
+	[SerializeField] private bool objectsLoaded = false;
 	private GameObject objects;
 
 	public void MoveTo (Vector2 pos) {
