@@ -11,11 +11,15 @@ public class GameTests {
 	/// The example's scene from empty, after its first frame.
 	/// </summary>
 	void Begin () {
+		Build ();
+		Engine.Frame ();
+		manager = GridManager.instance;
+	}
+
+	static void Build () {
 		Engine.Clear ();
 		GridManager.instance = null;
 		Level.Build ();
-		Engine.Frame ();
-		manager = GridManager.instance;
 	}
 
 	Grid PlayerGrid {
@@ -162,10 +166,12 @@ public class GameTests {
 	[Fact]
 	public void RestoredGridIsNotFilledTwice () {
 		Begin ();
+		// Enter A, enter C and push its block left, leave C and A, enter A again (a checkpoint).
 		Level.Play ("ddwdw");
 		Level.Play ("ddwwwwwa");
 		Level.Play ("dwwwwwaawassssdw");
 		Level.Play ("r");
+		// Leave the restored A and enter it again.
 		Level.Play ("wwwwwwwassssdw");
 		Grid c = Inner (PlayerGrid, 4, 4);
 		Assert.IsType<PushableBlock> (c.GetAtLocation (0, 2));
@@ -174,9 +180,7 @@ public class GameTests {
 
 	[Fact]
 	public void SetupFillsItsGridBlockLater () {
-		Engine.Clear ();
-		GridManager.instance = null;
-		Level.Build ();
+		Build ();
 		Grid grid = new GameObject ("Grid").AddComponent<Grid> ();
 		grid.gridWidth = 8;
 		grid.gridHeight = 8;
@@ -196,9 +200,7 @@ public class GameTests {
 
 	[Fact]
 	public void SecondGridManagerDestroysItself () {
-		Engine.Clear ();
-		GridManager.instance = null;
-		Level.Build ();
+		Build ();
 		GridManager first = Object.FindObjectOfType<GridManager> ();
 		GridManager second = new GameObject ("GridManager").AddComponent<GridManager> ();
 		Engine.Frame ();
