@@ -1,6 +1,7 @@
 // A stand-in for the Unity engine: time, keys, resources and the frame loop that the host runs.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine {
@@ -99,7 +100,7 @@ namespace UnityEngine {
 		static List<MonoBehaviour> Behaviours () {
 			List<MonoBehaviour> all = new List<MonoBehaviour> ();
 			foreach (GameObject g in scene) {
-				all.AddRange (g.components.FindAll (c => c is MonoBehaviour).ConvertAll (c => (MonoBehaviour)c));
+				all.AddRange (g.components.OfType<MonoBehaviour> ());
 			}
 			return all;
 		}

@@ -226,7 +226,6 @@ namespace UnityEngine {
 		public int sortingOrder;
 	}
 
-	[AttributeUsage (AttributeTargets.Field)]
 	public class SerializeField : Attribute {
 	}
 
