@@ -171,7 +171,7 @@ public class EntryBlock : MonoBehaviour, IGridObject {
 
 	/// <summary>
 	/// Leaving is allowed only when a step would leave this grid, a previous grid exists and the
-	/// cell beyond the parent block is empty or outside.
+	/// cell beyond the parent block is empty.
 	/// </summary>
 	private Grid NextToOuterGrid (Direction dir) {
 		// Get grid position 
@@ -223,7 +223,8 @@ public class EntryBlock : MonoBehaviour, IGridObject {
 
 	/// <summary>
 	/// Returns what sits in the outer grid next to the parent block on the side being left; null
-	/// when this grid has no parent or that cell is off the outer grid.
+	/// when this grid has no parent, and this funnel when that cell is off the outer grid, so
+	/// nothing leaves there.
 	/// </summary>
 	private IGridObject CheckOuterGrid (Direction dir) {
 		Grid prev = gridManager.GetPreviousGrid ();
@@ -274,7 +275,7 @@ public class EntryBlock : MonoBehaviour, IGridObject {
 
 		// Check if it's out of bounds of the grid
 		if (gridLoc.x >= prev.gridWidth || gridLoc.x < 0 || gridLoc.y >= prev.gridHeight || gridLoc.y < 0) {
-			return null;
+			return this;
 		}
 		return prev.GetAtLocation ((int)gridLoc.x, (int)gridLoc.y);
 	}

@@ -97,6 +97,13 @@ public class GameTests {
 		Assert.Same (manager.startingGrid, PlayerGrid);
 		Assert.Equal (new Vector2 (3, 5), PlayerCell);
 		Assert.Single (manager.gridList);
+		// With the block pushed to the top edge, the funnel up leads nowhere and stops the player.
+		Begin ();
+		Grid a = Inner (manager.startingGrid, 3, 3);
+		Level.Play ("wddddwwwwssssawwww");
+		Level.Play ("wwwwwww");
+		Assert.Same (a, PlayerGrid);
+		Assert.Equal (new Vector2 (2, 6), PlayerCell);
 	}
 
 	[Fact]
