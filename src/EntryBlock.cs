@@ -212,7 +212,6 @@ public class EntryBlock : MonoBehaviour, IGridObject {
 	}
 
 	private bool CheckAdjacentGrid (Grid adj, Direction dir) {
-		GridBlock gb = currentGrid.transform.parent.GetComponent<GridBlock> ();
 		Vector2 playerLoc = currentGrid.GetLocation (this);
 
 		// Check position 

@@ -64,13 +64,12 @@ public class Player : MonoBehaviour, IGridObject {
         GridBlock b = currentGrid.transform.parent.GetComponent<GridBlock>();
         Vector2 blockPos = prevGrid.GetLocation(b);
         Vector2 playerPos = currentGrid.GetLocation(this);
-        Direction entryDir = dir;
 
         // The outer block covers two tiles each way from blockPos, its lower-left tile, and y
         // grows upward. Leaving puts the player just past that edge, beside whichever half it left
         // from. Example: block at (3,4), leaving UP from the right half of the inner grid lands on
         // (4,6).
-        switch (entryDir) { // Process direction according to coordinate system
+        switch (dir) { // Process direction according to coordinate system
             case Direction.UP:
                 if ((int)playerPos.x >= currentGrid.gridWidth / 2) {
                     blockPos.x += 1;
