@@ -80,7 +80,7 @@ public class GridManager : MonoBehaviour {
 		}
 
 		// Clone top-most grid into a clone list with all relevant grids
-		clone = (GameObject)Instantiate (gridList.First.Value.gameObject, gridList.First.Value.position + new Vector3 (9999,9999,0), Quaternion.identity);
+		clone = Instantiate (gridList.First.Value.gameObject, gridList.First.Value.position + new Vector3 (9999,9999,0), Quaternion.identity);
 		clone.name = "Grid";
 
 		// Destroy player in the clone
