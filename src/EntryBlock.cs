@@ -34,23 +34,23 @@ public class EntryBlock : MonoBehaviour, IGridObject {
 		Player p = obj as Player;
 		if (p != null && dir == entryDirection) {
 			// Check for inner grid
-			Grid innerGrid = NextToInnerGrid(dir);
-			if (innerGrid != null) {
-				p.EnterGrid (innerGrid, dir);
+			Grid nextGrid = NextToInnerGrid(dir);
+			if (nextGrid != null) {
+				p.EnterGrid (nextGrid, dir);
 				return false;
 			}
 
 			// Exit parent
-			innerGrid = NextToOuterGrid(dir);
-			if (innerGrid != null) {
+			nextGrid = NextToOuterGrid(dir);
+			if (nextGrid != null) {
 				p.ExitGrid (dir);
 				return false;
 			}
 
 			// Move to adjacent grid
-			innerGrid = NextToAdjacentGrid(dir);
-			if (innerGrid != null) {
-				p.SwitchGrid (innerGrid, dir);
+			nextGrid = NextToAdjacentGrid(dir);
+			if (nextGrid != null) {
+				p.SwitchGrid (nextGrid, dir);
 				return false;
 			}
 		}
@@ -69,18 +69,18 @@ public class EntryBlock : MonoBehaviour, IGridObject {
 	public bool CanPush (IGridObject obj, Direction dir) {
 		Player p = obj as Player;
 		if (p != null && dir == entryDirection) {
-			Grid innerGrid = NextToInnerGrid(dir);
-			if (innerGrid != null) {
+			Grid nextGrid = NextToInnerGrid(dir);
+			if (nextGrid != null) {
 				return true;
 			} 
 
-			innerGrid = NextToOuterGrid(dir);
-			if (innerGrid != null) {
+			nextGrid = NextToOuterGrid(dir);
+			if (nextGrid != null) {
 				return true;
 			}
 
-			innerGrid = NextToAdjacentGrid(dir);
-			if (innerGrid != null) {
+			nextGrid = NextToAdjacentGrid(dir);
+			if (nextGrid != null) {
 				return true;
 			}
 		}
