@@ -53,8 +53,8 @@ public class GridBlock : MonoBehaviour, IGridObject {
 		Grid newGrid = GetComponentInChildren<Grid>();
 		newGrid.AddObjectGroup (objects.transform);
 	
-		SpriteRenderer e = newGrid.GetComponent<SpriteRenderer>();
-		e.sortingOrder = FindObjectOfType<GridManager>().gridList.Count;
+		SpriteRenderer sprite = newGrid.GetComponent<SpriteRenderer>();
+		sprite.sortingOrder = FindObjectOfType<GridManager>().gridList.Count;
 
 		objectsLoaded = true;
 	}

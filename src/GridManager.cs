@@ -151,8 +151,8 @@ public class GridManager : MonoBehaviour {
 		int count = 0;
 		// Outer grids draw first, inner ones on top.
 		foreach (Transform tr in gridList) {
-			SpriteRenderer e = tr.GetComponent<SpriteRenderer>();
-			e.sortingOrder = count;
+			SpriteRenderer sprite = tr.GetComponent<SpriteRenderer>();
+			sprite.sortingOrder = count;
 			count++;
 		}
 
